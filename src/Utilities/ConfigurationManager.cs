@@ -84,8 +84,10 @@ namespace Brimerel.TriPlusII.Utilities
             {
                 if (!string.IsNullOrEmpty(fileName) && File.Exists(fileName))
                 {
-                    FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read);
-                    m_dataInfo = MethodUtility.Read<T>(fs);
+                    using (FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read))
+                    {
+                        m_dataInfo = MethodUtility.Read<T>(fs);
+                    }
                     if (null == m_dataInfo)
                     {
                         m_dataInfo = new T();
@@ -111,8 +113,10 @@ namespace Brimerel.TriPlusII.Utilities
             {
                 if (!string.IsNullOrEmpty(fileName))
                 {
-                    FileStream fs = new FileStream(fileName, FileMode.Create);
-                    MethodUtility.Write<T>(dataInfo, fs);
+                    using (FileStream fs = new FileStream(fileName, FileMode.Create))
+                    {
+                        MethodUtility.Write<T>(dataInfo, fs);
+                    }
                 }
             }
             catch (Exception ex)
