@@ -9,5 +9,7 @@ dotnet build tests/TriPlusII.Common.Tests -v q -nologo
 dotnet build examples/Example -v q -nologo
 export MONO_IOMAP=all LD_LIBRARY_PATH="$PWD/out${LD_LIBRARY_PATH:+:$LD_LIBRARY_PATH}"
 export COMMON_DOCUMENTS="${COMMON_DOCUMENTS:-$PWD/out/CommonDocuments}"
+# The tests read back what LogUtility.EventLog writes, which Mono keeps in files only when told.
+export MONO_EVENTLOG_TYPE="local:$PWD/out/EventLog"
 runner="$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')xunit.runner.console/2.9.3/tools/net472/xunit.console.exe"
 mono "$runner" tests/TriPlusII.Common.Tests/bin/Debug/net48/TriPlusII.Common.Tests.dll "$@"
