@@ -216,7 +216,10 @@ namespace Brimerel.TriPlusII.Utilities
                         break;
                     }
 
-                    DirSearch(d, sFile);
+                    if (fullName.Length == 0)
+                    {
+                        fullName = DirSearch(d, sFile);
+                    }
                 }
             }
             catch (System.Exception ex)
