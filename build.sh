@@ -12,4 +12,7 @@ export COMMON_DOCUMENTS="${COMMON_DOCUMENTS:-$PWD/out/CommonDocuments}"
 # The tests read back what LogUtility.EventLog writes, which Mono keeps in files only when told.
 export MONO_EVENTLOG_TYPE="local:$PWD/out/EventLog"
 runner="$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')xunit.runner.console/2.9.3/tools/net472/xunit.console.exe"
-mono "$runner" tests/TriPlusII.Common.Tests/bin/Debug/net48/TriPlusII.Common.Tests.dll "$@"
+# Mono's Windows Forms needs an X display for a Control; Xvfb gives one where there is none.
+display=()
+[ -n "${DISPLAY:-}" ] || display=(xvfb-run -a)
+"${display[@]}" mono "$runner" tests/TriPlusII.Common.Tests/bin/Debug/net48/TriPlusII.Common.Tests.dll "$@"
