@@ -1,7 +1,7 @@
 // Stand-in for the local application service, which is not part of this library. The real one
 // drives the instrument; this one hosts IApplicationService at
 // ServiceDefinitions.ApplicationService_Address, keeps and prints what it is told, and ends after
-// Exit (or Ctrl+C).
+// Exit; Ctrl+C ends it too.
 namespace Brimerel.TriPlusII.Services
 {
     using System;
@@ -62,12 +62,6 @@ namespace Brimerel.TriPlusII.Services
         {
             ApplicationService service = new ApplicationService();
             ServiceHost host = Open(service, ServiceDefinitions.ApplicationService_Address);
-            Console.CancelKeyPress += delegate (object sender, ConsoleCancelEventArgs e)
-            {
-                e.Cancel = true;
-                service.ExitRequested.Set();
-            };
-
             Console.WriteLine("Application service stand-in listening at " + ServiceDefinitions.ApplicationService_Address);
             service.ExitRequested.WaitOne();
             host.Close();

@@ -82,6 +82,7 @@ namespace TriPlusII.Common.Tests
             }
             finally
             {
+                settings.MultipleLogFiles = false;
                 settings.DebugFileNameSize = new AppEnvironment().DebugFileNameSize;
                 Directory.Delete(dir, true);
             }
