@@ -48,6 +48,25 @@ namespace TriPlusII.Common.Tests
         }
 
         [Fact]
+        public void CallsReachAServiceOverTcp()
+        {
+            string address = ServiceDefinitions.Base_Address_Tcp + "localhost:" + ServiceDefinitions.PortNum + ServiceDefinitions.Base_Address_TriPlusII_SecurityNone + ServiceDefinitions.ApplicationService_EndPoint;
+            ApplicationService service = new ApplicationService();
+            ServiceHost host = ApplicationService.Open(service, address);
+            try
+            {
+                ChannelFactory<IApplicationService> factory = ServiceUtility.CreateChannelFactory<IApplicationService>(
+                    address, null, TimeSpan.FromSeconds(30), true, true);
+                Assert.True(new ApplicationServiceProxy().StartServices(factory));
+                Assert.True(service.ServicesStarted);
+            }
+            finally
+            {
+                host.Close();
+            }
+        }
+
+        [Fact]
         public void WithNoServiceListeningCallsGiveFalseAndAreLogged()
         {
             const string address = "net.pipe://localhost/Brimerel.Services.TriPlusII/NoServiceHere";

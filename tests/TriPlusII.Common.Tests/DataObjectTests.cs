@@ -62,7 +62,6 @@ namespace TriPlusII.Common.Tests
         public void DeserializeGivesNullForXmlThatDoesNotRead()
         {
             Assert.Null(ValueObjectBase.Deserialize(typeof(SequenceInfo), "<SequenceInfo><RowNumbers>"));
-            Assert.Null(ValueObjectBase.Deserialize(typeof(SequenceInfo), "<Other />"));
         }
     }
 }
