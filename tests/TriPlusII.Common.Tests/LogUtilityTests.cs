@@ -40,8 +40,7 @@ namespace TriPlusII.Common.Tests
         [Fact]
         public void LogErrorAndLogMessageWriteIntoTheLogFileUnderCommonDocuments()
         {
-            string documents = Environment.GetEnvironmentVariable("COMMON_DOCUMENTS") ?? Environment.GetEnvironmentVariable("HOME");
-            string file = Path.Combine(documents, "TriPlus100LS", "LogFile", InstEnvironment.Instance.DebugFileName);
+            string file = Path.Combine(PathAndFileTests.Documents(), "TriPlus100LS", "LogFile", InstEnvironment.Instance.DebugFileName);
             string id = Guid.NewGuid().ToString();
 
             LogUtility.LogMessage("message " + id);

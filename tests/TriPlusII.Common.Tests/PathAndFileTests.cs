@@ -13,7 +13,10 @@ namespace TriPlusII.Common.Tests
             return path.Replace('\\', '/');
         }
 
-        private static string Documents()
+        /// <summary>
+        /// The common documents folder, as the Shell32 stand-in gives it.
+        /// </summary>
+        internal static string Documents()
         {
             return Environment.GetEnvironmentVariable("COMMON_DOCUMENTS") ?? Environment.GetEnvironmentVariable("HOME");
         }
