@@ -218,8 +218,11 @@ namespace Brimerel.TriPlusII.Utilities
             {
                 try
                 {
-                    Write<T>(data, stream);
-                    return stream.GetBuffer();
+                    if (!Write<T>(data, stream))
+                    {
+                        return null;
+                    }
+                    return stream.ToArray();
                 }
                 catch (Exception ex)
                 {
@@ -422,6 +425,8 @@ namespace Brimerel.TriPlusII.Utilities
                 fs.Write(buffer, 0, blankLength);
 
                 isSave = MethodUtility.Write<T>(data, fs);
+                // The handle is marked invalid below, so what is still buffered is written now.
+                fs.Flush();
             }
             catch (Exception ex)
             {
@@ -485,7 +490,7 @@ namespace Brimerel.TriPlusII.Utilities
             try
             {
 
-                using (FileStream fs = new System.IO.FileStream(fileName, FileMode.OpenOrCreate))
+                using (FileStream fs = new System.IO.FileStream(fileName, FileMode.Create))
                 {
                     if (!MethodUtility.Write<T>(data, fs))
                     {
@@ -516,7 +521,7 @@ namespace Brimerel.TriPlusII.Utilities
             {
 
                 // The text written is UTF-16 lines from WriteText, not compressed XML.
-                using (FileStream fs = new System.IO.FileStream(fileName, FileMode.OpenOrCreate))
+                using (FileStream fs = new System.IO.FileStream(fileName, FileMode.Create))
                 {
                     if (!MethodUtility.WriteText<T>(data, fs))
                     {

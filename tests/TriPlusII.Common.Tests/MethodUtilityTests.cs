@@ -51,6 +51,7 @@ namespace TriPlusII.Common.Tests
             string file = Path.GetTempFileName();
             File.WriteAllText(file, new string('x', 5000));
             Assert.True(MethodUtility.Save<TestMethod>(file, Method));
+            Assert.Equal(MethodUtility.GetNumberOfBytesInStream<TestMethod>(Method), new FileInfo(file).Length);
             bool succeeded = false;
             AssertIsMethod(MethodUtility.Load<TestMethod>(file, ref succeeded));
             Assert.True(succeeded);
@@ -83,6 +84,7 @@ namespace TriPlusII.Common.Tests
         public void SaveTextWritesTheMethodTextAsUnicodeLines()
         {
             string file = Path.GetTempFileName();
+            File.WriteAllText(file, new string('x', 500));
             Assert.True(MethodUtility.SaveText<TestMethod>(file, Method));
             Assert.Equal("Name: Split\nVolume: 2.5\n", Encoding.Unicode.GetString(File.ReadAllBytes(file)));
             File.Delete(file);
