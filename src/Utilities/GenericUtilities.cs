@@ -317,12 +317,13 @@ namespace Brimerel.TriPlusII.Utilities
                         else
                         {
                             // Non-cloneable values are assigned directly, so reference types end
-                            // up shared between both objects.
+                            // up shared between both objects; lists and dictionaries are copied
+                            // below.
                             fieldInfo2.SetValue(toObj, fieldInfo.GetValue(fromObj));
                         }
                         System.Type type_IEnumerable = fieldInfo.FieldType.GetInterface("IEnumerable", true);
-                        // If the dataObj is an enumerable
-                        if (type_IEnumerable != null)
+                        // If the dataObj is an enumerable that is not null
+                        if (type_IEnumerable != null && fieldInfo.GetValue(fromObj) != null)
                         {
                             IEnumerable fromEnumerable = (IEnumerable)fieldInfo.GetValue(fromObj);
                             System.Type type_IList = fieldInfo2.FieldType.GetInterface("IList", true);
@@ -332,9 +333,20 @@ namespace Brimerel.TriPlusII.Utilities
                             if (type_IList != null)
                             {
                                 IList iList = (IList)fieldInfo2.GetValue(toObj);
+                                // A list that is not ICloneable was assigned above and is shared
+                                // with the source, so the copy gets a list of its own.
+                                if (iList == fromEnumerable)
+                                {
+                                    iList = (IList)Activator.CreateInstance(iList.GetType());
+                                    foreach (object item in fromEnumerable)
+                                    {
+                                        iList.Add(item);
+                                    }
+                                    fieldInfo2.SetValue(toObj, iList);
+                                }
                                 foreach (object item in fromEnumerable)
                                 {
-                                    type_ICloneable = item.GetType().GetInterface("ICloneable", true);
+                                    type_ICloneable = item?.GetType().GetInterface("ICloneable", true);
                                     if (type_ICloneable != null)
                                     {
                                         ICloneable clone = (ICloneable)item;
@@ -348,10 +360,22 @@ namespace Brimerel.TriPlusII.Utilities
                             else if (type_IDictionary != null)
                             {
                                 IDictionary iDic = (IDictionary)fieldInfo2.GetValue(toObj);
-                                i = 0;
-                                foreach (DictionaryEntry pair in fromEnumerable)
+                                // The same holds for a dictionary that is not ICloneable. Its
+                                // entries are read as an IDictionary, which gives DictionaryEntry
+                                // items for generic dictionaries too.
+                                if (iDic == fromEnumerable)
                                 {
-                                    type_ICloneable = pair.Value.GetType().GetInterface("ICloneable", true);
+                                    iDic = (IDictionary)Activator.CreateInstance(iDic.GetType());
+                                    foreach (DictionaryEntry pair in (IDictionary)fromEnumerable)
+                                    {
+                                        iDic.Add(pair.Key, pair.Value);
+                                    }
+                                    fieldInfo2.SetValue(toObj, iDic);
+                                }
+                                i = 0;
+                                foreach (DictionaryEntry pair in (IDictionary)fromEnumerable)
+                                {
+                                    type_ICloneable = pair.Value?.GetType().GetInterface("ICloneable", true);
                                     if (type_ICloneable != null)
                                     {
                                         ICloneable clone = (ICloneable)pair.Value;

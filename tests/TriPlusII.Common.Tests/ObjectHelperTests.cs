@@ -42,6 +42,10 @@ namespace TriPlusII.Common.Tests
 
             public List<string> Notes = new List<string>();
 
+            public List<string> Remarks;
+
+            public Dictionary<string, Tray> Racks = new Dictionary<string, Tray>();
+
             public string Title { get; set; }
 
             public int Size { get; set; }
@@ -88,12 +92,22 @@ namespace TriPlusII.Common.Tests
             Assert.Single(setup.Notes);
             Assert.Null(GenericUtilities.Copy(new NotSerializable()));
 
+            // Collections get their own copies, with cloneable items cloned; a null field or item
+            // stays null.
+            setup.Notes.Add(null);
+            Tray rack = new Tray { Vials = 7 };
+            setup.Racks["r"] = rack;
             Setup clone = (Setup)GenericUtilities.Clone(setup);
             Assert.Equal("A", clone.Label);
             Assert.Null(clone.Title);
             Assert.NotSame(setup.Tray, clone.Tray);
             Assert.Equal(5, clone.Tray.Vials);
-            Assert.Same(setup.Notes, clone.Notes);
+            Assert.NotSame(setup.Notes, clone.Notes);
+            Assert.Equal(new[] { "n1", null }, clone.Notes);
+            Assert.Null(clone.Remarks);
+            Assert.NotSame(rack, clone.Racks["r"]);
+            Assert.Equal(7, clone.Racks["r"].Vials);
+            Assert.Same(rack, setup.Racks["r"]);
         }
 
         [Fact]
