@@ -20,10 +20,14 @@ namespace Brimerel.TriPlusII.Utilities
         public static ItemValue GetMethodDataDefinitionItem(string ID)
         {
             // The field is non-null as soon as loading starts, so a load that fails after that
-            // point is not retried.
-            if (m_methodItemDefsValue == null)
+            // point is not retried. The check is made under the lock, so another thread waits
+            // until loading has ended.
+            lock (m_lock)
             {
-                InitMethodItemDefsValue();
+                if (m_methodItemDefsValue == null)
+                {
+                    InitMethodItemDefsValue();
+                }
             }
             return GetItem(m_methodItemDefsValue, ID);
         }
@@ -237,10 +241,14 @@ namespace Brimerel.TriPlusII.Utilities
                     string resourcePath = @"TriPlusII.Common.TriPlusII.MethodDataDefinition.xml";
                     // This is a manifest resource name (default namespace plus the folder path,
                     // joined by dots), not a file path. Renaming or moving the XML changes it.
-                    StreamReader sr = new StreamReader(Assembly.GetExecutingAssembly().GetManifestResourceStream(resourcePath));
-                    if (sr != null)
+                    Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(resourcePath);
+                    if (stream != null)
                     {
-                        string methodItemDefs = sr.ReadToEnd();
+                        string methodItemDefs;
+                        using (StreamReader sr = new StreamReader(stream))
+                        {
+                            methodItemDefs = sr.ReadToEnd();
+                        }
                         if (!string.IsNullOrEmpty(methodItemDefs))
                         {
                             m_methodItemDefsValue

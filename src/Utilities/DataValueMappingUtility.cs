@@ -21,9 +21,14 @@ namespace Brimerel.TriPlusII.Utilities
         {
             try
             {
-                if (m_DataValueHashtable == null)
+                // The check is made under the lock, so no lookup reads the table while another
+                // thread fills it.
+                lock (m_lock)
                 {
-                    Init();
+                    if (m_DataValueHashtable == null)
+                    {
+                        Init();
+                    }
                 }
                 if (m_DataValueHashtable.Contains(key))
                 {
@@ -47,9 +52,12 @@ namespace Brimerel.TriPlusII.Utilities
         /// </summary>
         public static string GetKeyOfString(string stringVal)
         {
-            if (m_DataValueHashtable == null)
+            lock (m_lock)
             {
-                Init();
+                if (m_DataValueHashtable == null)
+                {
+                    Init();
+                }
             }
             if (arrValues == null)
             {
