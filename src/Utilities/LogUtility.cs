@@ -178,9 +178,9 @@ namespace Brimerel.TriPlusII.Utilities
                         excMsg = excMsg + Environment.NewLine + "Error Message: " + exception.Message;
                         if (exception.Data != null)
                         {
-                            foreach (object el in exception.Data)
+                            foreach (System.Collections.DictionaryEntry el in exception.Data)
                             {
-                                excMsg = excMsg + " " + el.ToString();
+                                excMsg = excMsg + " " + el.Key + "=" + el.Value;
                             }
                         }
                         excMsg = excMsg + Environment.NewLine + "Stack Trace: ";
@@ -356,39 +356,40 @@ namespace Brimerel.TriPlusII.Utilities
             public override void RecordMessage(string Message, MessageType Severity)
             {
                 StringBuilder sText = new StringBuilder();
-                System.Diagnostics.EventLog logEntry = new System.Diagnostics.EventLog();
-
-                // Registering a source is a machine-wide change. A source that already exists
-                // keeps the log it was first registered under.
-                if (!(System.Diagnostics.EventLog.SourceExists(_EventLogSource)))
+                using (System.Diagnostics.EventLog logEntry = new System.Diagnostics.EventLog())
                 {
-                    System.Diagnostics.EventLog.CreateEventSource(_EventLogSource, _EventLogName);
-                }
+                    // Registering a source is a machine-wide change. A source that already exists
+                    // keeps the log it was first registered under.
+                    if (!(System.Diagnostics.EventLog.SourceExists(_EventLogSource)))
+                    {
+                        System.Diagnostics.EventLog.CreateEventSource(_EventLogSource, _EventLogName);
+                    }
 
-                logEntry.Source = _EventLogSource;
-                logEntry.MachineName = _MachineName;
-                System.Diagnostics.EventLogEntryType eev = EventLogEntryType.Information;
-                // Failure maps to FailureAudit. Any value not listed keeps the Information
-                // default.
-                switch (Severity.ToString().ToUpper())
-                {
-                    case "INFORMATIONAL":
-                        eev = EventLogEntryType.Information;
-                        break;
-                    case "FAILURE":
-                        eev = EventLogEntryType.FailureAudit;
-                        break;
-                    case "WARNING":
-                        eev = EventLogEntryType.Warning;
-                        break;
-                    case "ERROR":
-                        eev = EventLogEntryType.Error;
-                        break;
+                    logEntry.Source = _EventLogSource;
+                    logEntry.MachineName = _MachineName;
+                    System.Diagnostics.EventLogEntryType eev = EventLogEntryType.Information;
+                    // Failure maps to FailureAudit. Any value not listed keeps the Information
+                    // default.
+                    switch (Severity.ToString().ToUpper())
+                    {
+                        case "INFORMATIONAL":
+                            eev = EventLogEntryType.Information;
+                            break;
+                        case "FAILURE":
+                            eev = EventLogEntryType.FailureAudit;
+                            break;
+                        case "WARNING":
+                            eev = EventLogEntryType.Warning;
+                            break;
+                        case "ERROR":
+                            eev = EventLogEntryType.Error;
+                            break;
+                    }
+                    // The entry reads severity name, then current time, then message, for example
+                    // "Warning,<time>,text".
+                    sText.Append(Severity.ToString()).Append(",").Append(DateTime.Now).Append(",").Append(Message);
+                    logEntry.WriteEntry(sText.ToString(), eev);
                 }
-                // The entry reads severity name, then current time, then message, for example
-                // "Warning,<time>,text".
-                sText.Append(Severity.ToString()).Append(",").Append(DateTime.Now).Append(",").Append(Message);
-                logEntry.WriteEntry(sText.ToString(), eev);
             }
         }
 

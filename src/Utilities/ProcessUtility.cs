@@ -1,3 +1,4 @@
+using System;
 using System.Diagnostics;
 
 
@@ -15,14 +16,21 @@ namespace Brimerel.TriPlusII.Utilities
         public static void KillAllProcessesByName(string name)
         {
             // Names match without the ".exe" extension, and no match gives an empty array. Kill
-            // returns before the process exits. It throws for a process that has already exited,
-            // which stops the rest.
+            // returns before the process exits. A process that has already exited or cannot be
+            // killed is logged, and the rest are still killed.
             Process[] processes = Process.GetProcessesByName(name);
             if (processes != null)
             {
                 foreach (Process p in processes)
                 {
-                    p.Kill();
+                    try
+                    {
+                        p.Kill();
+                    }
+                    catch (Exception ex)
+                    {
+                        LogUtility.LogError(ex);
+                    }
                 }
             }
         }
@@ -49,12 +57,14 @@ namespace Brimerel.TriPlusII.Utilities
         /// <returns>process id</returns>
         public static int StartProcess(string name)
         {
-            Process p = new Process();
-            // By default the name is started through the shell, so it may be a file path or a
-            // document. If no new process is started, reading Id throws.
-            p.StartInfo.FileName = name;
-            p.Start();
-            return p.Id;
+            using (Process p = new Process())
+            {
+                // By default the name is started through the shell, so it may be a file path or a
+                // document. If no new process is started, reading Id throws.
+                p.StartInfo.FileName = name;
+                p.Start();
+                return p.Id;
+            }
         }
 
         /// <summary>
@@ -65,11 +75,13 @@ namespace Brimerel.TriPlusII.Utilities
         /// <returns>process id</returns>
         public static int StartProcess(string name, string parameter)
         {
-            Process p = new Process();
-            p.StartInfo.FileName = name;
-            p.StartInfo.Arguments = parameter;
-            p.Start();
-            return p.Id;
+            using (Process p = new Process())
+            {
+                p.StartInfo.FileName = name;
+                p.StartInfo.Arguments = parameter;
+                p.Start();
+                return p.Id;
+            }
         }
 
         /// <summary>
