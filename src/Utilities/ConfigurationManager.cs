@@ -115,7 +115,10 @@ namespace Brimerel.TriPlusII.Utilities
                 {
                     using (FileStream fs = new FileStream(fileName, FileMode.Create))
                     {
-                        MethodUtility.Write<T>(dataInfo, fs);
+                        if (!MethodUtility.Write<T>(dataInfo, fs))
+                        {
+                            return false;
+                        }
                     }
                 }
             }

@@ -122,7 +122,10 @@ namespace Brimerel.TriPlusII.Utilities
 
                             using (System.IO.Stream stream = new OLEStream(devStorage, "Data", Brimerel.GCMS.Win32.StgMode.ReadWrite | Brimerel.GCMS.Win32.StgMode.ShareExclusive | Brimerel.GCMS.Win32.StgMode.Create))
                             {
-                                Write<T>(data, stream);
+                                if (!Write<T>(data, stream))
+                                {
+                                    return false;
+                                }
                             }
 
                         }

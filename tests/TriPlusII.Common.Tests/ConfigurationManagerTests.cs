@@ -19,6 +19,10 @@ namespace TriPlusII.Common.Tests
         }
     }
 
+    public class OtherSettings : TestSettings
+    {
+    }
+
     /// <summary>
     /// A settings manager as a caller writes one: its key and how the values are kept there.
     /// </summary>
@@ -84,6 +88,9 @@ namespace TriPlusII.Common.Tests
 
             manager.DataInfo.Name = "changed";
             Assert.Equal("Again", manager.DataInfo.Name);
+
+            // Settings of a type the serializer was not made for fail to save.
+            Assert.False(manager.Save(new OtherSettings(), file));
 
             // A missing file keeps the settings; one that does not read fails.
             Assert.True(manager.Load(file + ".missing"));

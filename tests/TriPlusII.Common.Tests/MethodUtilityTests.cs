@@ -98,6 +98,7 @@ namespace TriPlusII.Common.Tests
             AssertIsMethod(MethodUtility.Load<TestMethod>(file, "TriPlusII"));
             Assert.Null(MethodUtility.Load<TestMethod>(file, "OtherDevice"));
             Assert.Null(MethodUtility.Load<TestMethod>(file + ".missing", "TriPlusII"));
+            Assert.False(MethodUtility.Write<TestMethod>("not a method", file, "TriPlusII"));
             File.Delete(file);
         }
 
