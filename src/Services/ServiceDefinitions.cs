@@ -9,14 +9,13 @@ namespace Brimerel.TriPlusII.Services
         public const string ApplicationService_EndPoint = "/IApplicationService";
 
         /// <summary>
-        /// Each full address is Base_Address plus the matching endpoint suffix, so change both
-        /// together.
+        /// Each full address is Base_Address plus the matching endpoint suffix.
         /// </summary>
-        public const string StatusService_Address = "net.pipe://localhost/Brimerel.Services.TriPlusII/ITriPlusIIStatusService";
+        public const string StatusService_Address = Base_Address + StatusService_EndPoint;
 
-        public const string VirInstService_Address = "net.pipe://localhost/Brimerel.Services.TriPlusII/ITriPlusIIVirtualInstrument";
+        public const string VirInstService_Address = Base_Address + VirInstService_EndPoint;
 
-        public const string ApplicationService_Address = "net.pipe://localhost/Brimerel.Services.TriPlusII/IApplicationService";
+        public const string ApplicationService_Address = Base_Address + ApplicationService_EndPoint;
 
         public const string Base_Address = "net.pipe://localhost/Brimerel.Services.TriPlusII";
 
