@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Reflection;
 using System.Collections.Generic;
-using System.Threading;
 
 using Brimerel.TriPlusII.DataObjects;
 
@@ -234,8 +233,7 @@ namespace Brimerel.TriPlusII.Utilities
         {
             try
             {
-                Monitor.Enter(DataDefinitionUtility.m_lock);
-                try
+                lock (m_lock)
                 {
                     m_methodItemDefsValue = new ItemsValue();
                     string resourcePath = @"TriPlusII.Common.TriPlusII.MethodDataDefinition.xml";
@@ -487,10 +485,6 @@ namespace Brimerel.TriPlusII.Utilities
                     AddItemValue(liquidsScheme_Syringe_Volumes, null, volumeNew);
 
                     #endregion
-                }
-                finally
-                {
-                    Monitor.Exit(DataDefinitionUtility.m_lock);
                 }
             }
             catch (Exception err)

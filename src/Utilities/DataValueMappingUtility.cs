@@ -1,5 +1,4 @@
 using System;
-using System.Threading;
 using System.Collections;
 
 namespace Brimerel.TriPlusII.Utilities
@@ -77,8 +76,7 @@ namespace Brimerel.TriPlusII.Utilities
         {
             try
             {
-                Monitor.Enter(DataValueMappingUtility.m_lock);
-                try
+                lock (m_lock)
                 {
                     m_DataValueHashtable = new Hashtable();
                     // Hashtable.Add throws on a duplicate key, so each mode key may appear only
@@ -99,10 +97,6 @@ namespace Brimerel.TriPlusII.Utilities
                     // always the text for arrKeys[i]. GetKeyOfString depends on this pairing.
                     m_DataValueHashtable.Values.CopyTo(arrValues, 0);
                     m_DataValueHashtable.Keys.CopyTo(arrKeys, 0);
-                }
-                finally
-                {
-                    Monitor.Exit(DataValueMappingUtility.m_lock);
                 }
             }
             catch (Exception err)
