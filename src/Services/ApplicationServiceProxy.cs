@@ -1,10 +1,8 @@
 namespace Brimerel.TriPlusII.Services
 {
     using System;
-    using System.Diagnostics.CodeAnalysis;
     using System.ServiceModel;
 
-    using Brimerel.TriPlusII.Definitions;
     using Brimerel.TriPlusII.DataObjects;
     using Brimerel.TriPlusII.Interfaces;
     using Brimerel.TriPlusII.Utilities;

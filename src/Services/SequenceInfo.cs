@@ -5,7 +5,6 @@ namespace Brimerel.TriPlusII.Services
     using System.Runtime.Serialization;
     using System.Xml.Serialization;
     using Brimerel.TriPlusII.DataObjects;
-    using Brimerel.TriPlusII.Utilities;
 
     /// <summary>
     /// Initializers give empty lists to new instances and to XML-deserialized ones.

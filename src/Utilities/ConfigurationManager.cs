@@ -2,7 +2,6 @@ namespace Brimerel.TriPlusII.Utilities
 {
     using System;
     using System.IO;
-    using Brimerel.TriPlusII.Definitions;
     using Microsoft.Win32;
 
     /// <summary>

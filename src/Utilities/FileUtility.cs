@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Xml.Serialization;
-using Brimerel.TriPlusII.Definitions;
 
 
 namespace Brimerel.TriPlusII.Utilities

@@ -1,9 +1,7 @@
 using System;
 using System.IO;
-using System.IO.Compression;
 using System.Xml.Serialization;
 using Brimerel.GCMS.IO;
-using Brimerel.TriPlusII.Interfaces;
 
 namespace Brimerel.TriPlusII.Utilities
 {
