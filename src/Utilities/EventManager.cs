@@ -93,14 +93,7 @@ namespace Brimerel.TriPlusII.Utilities
 
         private bool IsExist(string key)
         {
-            bool ret = false;
-
-            if (m_EventTable.ContainsKey(key))
-            {
-                ret = true;
-            }
-
-            return ret;
+            return m_EventTable.ContainsKey(key);
         }
 
         private string GetKey(eEventType type, string name)

@@ -308,7 +308,7 @@ namespace Brimerel.TriPlusII.Utilities
                         {
                             // A null value here leaves the new object's field as the constructor
                             // set it.
-                            ICloneable item = (ICloneable)fieldInfo.GetValue(fromObj); ;
+                            ICloneable item = (ICloneable)fieldInfo.GetValue(fromObj);
                             if (item != null)
                             {
                                 fieldInfo2.SetValue(toObj, item.Clone());

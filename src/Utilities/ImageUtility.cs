@@ -113,7 +113,7 @@ namespace Brimerel.TriPlusII.Utilities
             }
             catch (System.Exception ex)
             {
-                Brimerel.TriPlusII.Utilities.LogUtility.LogError(ex);
+                LogUtility.LogError(ex);
             }
         }
     }

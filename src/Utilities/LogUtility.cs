@@ -88,8 +88,7 @@ namespace Brimerel.TriPlusII.Utilities
                     char[] arrInvalid = Path.GetInvalidFileNameChars();
                     string fileName = Path.GetFileNameWithoutExtension(_FileName);
                     string fileDirectory = Path.GetDirectoryName(_FileName);
-                    string charFileName = fileName;
-                    foreach (char cf in charFileName)
+                    foreach (char cf in fileName)
                     {
                         foreach (char ci in arrInvalid)
                         {
@@ -117,8 +116,7 @@ namespace Brimerel.TriPlusII.Utilities
                     char[] arrInvalid = Path.GetInvalidFileNameChars();
                     string fileName = Path.GetFileNameWithoutExtension(_FileNameBase);
                     string fileDirectory = Path.GetDirectoryName(_FileNameBase);
-                    string charFileName = fileName;
-                    foreach (char cf in charFileName)
+                    foreach (char cf in fileName)
                     {
                         foreach (char ci in arrInvalid)
                         {

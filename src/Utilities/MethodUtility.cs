@@ -339,7 +339,7 @@ namespace Brimerel.TriPlusII.Utilities
                 // handle's current position.
                 fs = new System.IO.FileStream(new Microsoft.Win32.SafeHandles.SafeFileHandle(handle, false), FileAccess.Read);
                 byte[] buffer = new byte[300];
-                fs.Read(buffer, 0, (int)buffer.Length);
+                fs.Read(buffer, 0, buffer.Length);
 
                 // The header's zero padding follows the compressed length.
                 int methodLength = MethodUtility.Deserialize<int>(buffer);

@@ -50,14 +50,13 @@ namespace Brimerel.TriPlusII.Utilities
             }
 
             Double itemIncrement;
-            Double max = maxVolume;
 
             double incValue = 0; //start at 0
 
 
-            // The last item is the largest step value not above max. A negative max gives an empty
-            // list.
-            while (incValue <= max)
+            // The last item is the largest step value not above maxVolume. A negative maxVolume
+            // gives an empty list.
+            while (incValue <= maxVolume)
             {
                 // AddZero false drops only the leading 0.
                 if (AddZero || incValue != 0)
@@ -95,7 +94,7 @@ namespace Brimerel.TriPlusII.Utilities
                 // Re-parsing the formatted value snaps the total to the shown precision, so
                 // repeated 0.1 steps do not drift; 0.1 + 0.2 alone is 0.30000000000000004. Format
                 // and parse both use the current culture, so the round trip holds.
-                incValue = double.Parse(String.Format(format, incValue));//to add to remover rounding error
+                incValue = double.Parse(String.Format(format, incValue));//to remove the rounding error
             }
             return volumeNumbers;
         }
@@ -125,13 +124,12 @@ namespace Brimerel.TriPlusII.Utilities
         public static List<string> SamplePullupSpeedNumbers(Double start, Double stop)
         {
             List<string> pullupSpeeds = new List<string>();
-            string format = "";
+            string format;
             Double itemIncrement;
-            Double max = stop;
 
 
             Double incValue = start;
-            while (incValue <= max)
+            while (incValue <= stop)
             {
                 // The format is chosen per value. Start 0.5 and stop 3 give "0.5" … "0.9", then
                 // "1", "2", "3".
@@ -160,7 +158,7 @@ namespace Brimerel.TriPlusII.Utilities
                         }
                 }
                 incValue = incValue + itemIncrement;
-                incValue = double.Parse(String.Format(format, incValue));//to add to remover rounding error
+                incValue = double.Parse(String.Format(format, incValue));//to remove the rounding error
             }
             return pullupSpeeds;
         }
