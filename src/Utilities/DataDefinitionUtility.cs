@@ -497,13 +497,13 @@ namespace Brimerel.TriPlusII.Utilities
         /// Creates one type item whose four named children always come in the same order: Volume,
         /// NeedleLength, MaxAspirateFlowRate, MaxDispenseFlowRate.
         /// </summary>
-        private static void AddSyringeTypeItem(ItemValue parent, string id, string value0, string value1, string value2, string value3)
+        private static void AddSyringeTypeItem(ItemValue parent, string id, string volume, string needleLength, string maxAspirateFlowRate, string maxDispenseFlowRate)
         {
             ItemValue item_Syringe_Type = AddItemValue(parent, id, null);
-            AddItemValue(item_Syringe_Type, "Volume", value0);
-            AddItemValue(item_Syringe_Type, "NeedleLength", value1);
-            AddItemValue(item_Syringe_Type, "MaxAspirateFlowRate", value2);
-            AddItemValue(item_Syringe_Type, "MaxDispenseFlowRate", value3);
+            AddItemValue(item_Syringe_Type, "Volume", volume);
+            AddItemValue(item_Syringe_Type, "NeedleLength", needleLength);
+            AddItemValue(item_Syringe_Type, "MaxAspirateFlowRate", maxAspirateFlowRate);
+            AddItemValue(item_Syringe_Type, "MaxDispenseFlowRate", maxDispenseFlowRate);
         }
 
         /// <summary>

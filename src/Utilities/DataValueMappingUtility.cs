@@ -90,9 +90,9 @@ namespace Brimerel.TriPlusII.Utilities
                     m_DataValueHashtable.Add("InjectionMode_Solvent_Flush_Double", ResourceUtility.GetString("InjectionMode_Solvent_Flush_Double"));
                     m_DataValueHashtable.Add("InjectionMode_Solvent_Flush_Post", ResourceUtility.GetString("InjectionMode_Solvent_Flush_Post"));
 
-                    int Count = m_DataValueHashtable.Values.Count;
-                    arrValues = new string[Count];
-                    arrKeys = new string[Count];
+                    int count = m_DataValueHashtable.Values.Count;
+                    arrValues = new string[count];
+                    arrKeys = new string[count];
                     // Hashtable enumerates Values and Keys in the same order, so arrValues[i] is
                     // always the text for arrKeys[i]. GetKeyOfString depends on this pairing.
                     m_DataValueHashtable.Values.CopyTo(arrValues, 0);

@@ -299,7 +299,7 @@ namespace Brimerel.TriPlusII.Utilities
                 FieldInfo[] fromObjFields = fromObj.GetType().GetFields();
                 foreach (FieldInfo fieldInfo in fromObjFields)
                 {
-                    FieldInfo fieldInfo2 = toObj.GetType().GetField(fieldInfo.Name);
+                    FieldInfo toFieldInfo = toObj.GetType().GetField(fieldInfo.Name);
                     System.Type type_ICloneable = fieldInfo.FieldType.GetInterface("ICloneable", true);
                     if (!fieldInfo.IsStatic)
                     {
@@ -311,7 +311,7 @@ namespace Brimerel.TriPlusII.Utilities
                             ICloneable item = (ICloneable)fieldInfo.GetValue(fromObj);
                             if (item != null)
                             {
-                                fieldInfo2.SetValue(toObj, item.Clone());
+                                toFieldInfo.SetValue(toObj, item.Clone());
                             }
                         }
                         else
@@ -319,20 +319,20 @@ namespace Brimerel.TriPlusII.Utilities
                             // Non-cloneable values are assigned directly, so reference types end
                             // up shared between both objects; lists and dictionaries are copied
                             // below.
-                            fieldInfo2.SetValue(toObj, fieldInfo.GetValue(fromObj));
+                            toFieldInfo.SetValue(toObj, fieldInfo.GetValue(fromObj));
                         }
                         System.Type type_IEnumerable = fieldInfo.FieldType.GetInterface("IEnumerable", true);
                         // If the dataObj is an enumerable that is not null
                         if (type_IEnumerable != null && fieldInfo.GetValue(fromObj) != null)
                         {
                             IEnumerable fromEnumerable = (IEnumerable)fieldInfo.GetValue(fromObj);
-                            System.Type type_IList = fieldInfo2.FieldType.GetInterface("IList", true);
-                            System.Type type_IDictionary = fieldInfo2.FieldType.GetInterface("IDictionary", true);
+                            System.Type type_IList = toFieldInfo.FieldType.GetInterface("IList", true);
+                            System.Type type_IDictionary = toFieldInfo.FieldType.GetInterface("IDictionary", true);
                             int i = 0;
                             // If the dataObj is an instance of IList
                             if (type_IList != null)
                             {
-                                IList iList = (IList)fieldInfo2.GetValue(toObj);
+                                IList iList = (IList)toFieldInfo.GetValue(toObj);
                                 // A list that is not ICloneable was assigned above and is shared
                                 // with the source, so the copy gets a list of its own.
                                 if (iList == fromEnumerable)
@@ -342,7 +342,7 @@ namespace Brimerel.TriPlusII.Utilities
                                     {
                                         iList.Add(item);
                                     }
-                                    fieldInfo2.SetValue(toObj, iList);
+                                    toFieldInfo.SetValue(toObj, iList);
                                 }
                                 foreach (object item in fromEnumerable)
                                 {
@@ -359,7 +359,7 @@ namespace Brimerel.TriPlusII.Utilities
                             // Or an instance of IDictionary
                             else if (type_IDictionary != null)
                             {
-                                IDictionary iDic = (IDictionary)fieldInfo2.GetValue(toObj);
+                                IDictionary iDic = (IDictionary)toFieldInfo.GetValue(toObj);
                                 // The same holds for a dictionary that is not ICloneable. Its
                                 // entries are read as an IDictionary, which gives DictionaryEntry
                                 // items for generic dictionaries too.
@@ -370,7 +370,7 @@ namespace Brimerel.TriPlusII.Utilities
                                     {
                                         iDic.Add(pair.Key, pair.Value);
                                     }
-                                    fieldInfo2.SetValue(toObj, iDic);
+                                    toFieldInfo.SetValue(toObj, iDic);
                                 }
                                 i = 0;
                                 foreach (DictionaryEntry pair in (IDictionary)fromEnumerable)

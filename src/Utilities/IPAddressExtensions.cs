@@ -7,35 +7,35 @@ namespace Brimerel.TriPlusII.Utilities
     {
         public static IPAddress GetBroadcastAddress(this IPAddress address, IPAddress subnetMask)
         {
-            var ipAdressBytes = address.GetAddressBytes();
+            var ipAddressBytes = address.GetAddressBytes();
             var subnetMaskBytes = subnetMask.GetAddressBytes();
 
             // An IPv4 address paired with an IPv6 mask (4 bytes against 16) is rejected here
             // rather than read past the shorter array.
-            if (ipAdressBytes.Length != subnetMaskBytes.Length) throw new ArgumentException("Lengths of IP address and subnet mask do not match.");
+            if (ipAddressBytes.Length != subnetMaskBytes.Length) throw new ArgumentException("Lengths of IP address and subnet mask do not match.");
 
-            var broadcastAddress = new byte[ipAdressBytes.Length];
+            var broadcastAddress = new byte[ipAddressBytes.Length];
             for (var i = 0; i < broadcastAddress.Length; i++)
             {
-                broadcastAddress[i] = (byte) (ipAdressBytes[i] | (subnetMaskBytes[i] ^ 255));
+                broadcastAddress[i] = (byte) (ipAddressBytes[i] | (subnetMaskBytes[i] ^ 255));
             }
             return new IPAddress(broadcastAddress);
         }
 
         public static IPAddress GetNetworkAddress(this IPAddress address, IPAddress subnetMask)
         {
-            var ipAdressBytes = address.GetAddressBytes();
+            var ipAddressBytes = address.GetAddressBytes();
             var subnetMaskBytes = subnetMask.GetAddressBytes();
 
-            if (ipAdressBytes.Length != subnetMaskBytes.Length)
+            if (ipAddressBytes.Length != subnetMaskBytes.Length)
                 throw new ArgumentException("Lengths of IP address and subnet mask do not match.");
 
-            var broadcastAddress = new byte[ipAdressBytes.Length];
-            for (var i = 0; i < broadcastAddress.Length; i++)
+            var networkAddress = new byte[ipAddressBytes.Length];
+            for (var i = 0; i < networkAddress.Length; i++)
             {
-                broadcastAddress[i] = (byte) (ipAdressBytes[i] & subnetMaskBytes[i]);
+                networkAddress[i] = (byte) (ipAddressBytes[i] & subnetMaskBytes[i]);
             }
-            return new IPAddress(broadcastAddress);
+            return new IPAddress(networkAddress);
         }
 
         /// <summary>

@@ -153,7 +153,7 @@ namespace Brimerel.TriPlusII.Utilities
             /// <summary>
             /// This counter is to be used in tracking file sizes for changing files
             /// </summary>
-            private int _NextLogFileInIndex = 0;
+            private int _NextLogFileIndex = 0;
 
             /// <summary>
             /// record the exception to current log file.
@@ -228,8 +228,8 @@ namespace Brimerel.TriPlusII.Utilities
                                     // The counter starts at 0 for each FileLog instance, so the
                                     // first rollover file is always _1. An existing file of that
                                     // name is appended to.
-                                    _NextLogFileInIndex++;
-                                    string newFileName = LogBaseName + "_" + _NextLogFileInIndex.ToString() + LogFileExt;
+                                    _NextLogFileIndex++;
+                                    string newFileName = LogBaseName + "_" + _NextLogFileIndex.ToString() + LogFileExt;
                                     fileName = Path.Combine(LogFileLocation, newFileName);
                                     // Stored as a full path. Later writes go to the new file, and
                                     // the old one is kept.
@@ -365,28 +365,28 @@ namespace Brimerel.TriPlusII.Utilities
 
                     logEntry.Source = _EventLogSource;
                     logEntry.MachineName = _MachineName;
-                    System.Diagnostics.EventLogEntryType eev = EventLogEntryType.Information;
+                    System.Diagnostics.EventLogEntryType entryType = EventLogEntryType.Information;
                     // Failure maps to FailureAudit. Any value not listed keeps the Information
                     // default.
                     switch (Severity.ToString().ToUpper())
                     {
                         case "INFORMATIONAL":
-                            eev = EventLogEntryType.Information;
+                            entryType = EventLogEntryType.Information;
                             break;
                         case "FAILURE":
-                            eev = EventLogEntryType.FailureAudit;
+                            entryType = EventLogEntryType.FailureAudit;
                             break;
                         case "WARNING":
-                            eev = EventLogEntryType.Warning;
+                            entryType = EventLogEntryType.Warning;
                             break;
                         case "ERROR":
-                            eev = EventLogEntryType.Error;
+                            entryType = EventLogEntryType.Error;
                             break;
                     }
                     // The entry reads severity name, then current time, then message, for example
                     // "Warning,<time>,text".
                     sText.Append(Severity.ToString()).Append(",").Append(DateTime.Now).Append(",").Append(Message);
-                    logEntry.WriteEntry(sText.ToString(), eev);
+                    logEntry.WriteEntry(sText.ToString(), entryType);
                 }
             }
         }
