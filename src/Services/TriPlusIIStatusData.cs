@@ -11,7 +11,7 @@ namespace Brimerel.TriPlusII.Services
     /// server.
     /// </summary>
     [DataContract]
-public class TriPlusIIStatusData : ValueObjectBase, System.ICloneable
+    public class TriPlusIIStatusData : ValueObjectBase, System.ICloneable
     {
         [DataMember]
         public bool IsAlive;

@@ -56,7 +56,7 @@ namespace Brimerel.TriPlusII.Utilities
             }
             catch (Exception ex)
             {
-                 LogUtility.LogError(ex);
+                LogUtility.LogError(ex);
             }
         }
 
@@ -99,7 +99,7 @@ namespace Brimerel.TriPlusII.Utilities
         /// </summary>
         public static string ReadStringFromFile(string dir, string filename)
         {
-                string data = "";
+            string data = "";
             try
             {
                 if (File.Exists(dir + "\\" + filename))

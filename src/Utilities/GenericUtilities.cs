@@ -454,9 +454,9 @@ namespace Brimerel.TriPlusII.Utilities
                 //Choose IP V4 and not LoopBackIPv4 address
                 if (!ip.IsIPv6LinkLocal && ip.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork && !IPAddress.IsLoopback(ip))
                 {
-                      // Later matches overwrite earlier ones, so with several IPv4 addresses the
-                      // last one in the list is returned. The result is null when there is none.
-                      localIp = ip;
+                    // Later matches overwrite earlier ones, so with several IPv4 addresses the
+                    // last one in the list is returned. The result is null when there is none.
+                    localIp = ip;
                 }
             }
             return localIp;
